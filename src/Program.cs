@@ -6,6 +6,7 @@ using System.Windows.Media;
 using System.IO.Compression;
 using System.Reflection;
 using System.Diagnostics;
+using System.Threading.Tasks;
 
 namespace IRShieldSetup
 {
@@ -82,7 +83,7 @@ namespace IRShieldSetup
             Content = panel;
         }
 
-        private void BtnInstall_Click(object sender, RoutedEventArgs e)
+        private async void BtnInstall_Click(object sender, RoutedEventArgs e)
         {
             // Disabled so a second click cannot start another extraction while this one runs. The
             // catch block re-enables it so the user can retry.
@@ -150,8 +151,9 @@ namespace IRShieldSetup
                                     Directory.CreateDirectory(parent);
                                 }
                                 // Overwrite is true so that running the installer again replaces
-                                // files from an earlier install instead of failing.
-                                entry.ExtractToFile(destPath, true);
+                                // files from an earlier install instead of failing. Each file is
+                                // written off the UI thread so the window keeps repainting.
+                                await Task.Run(() => entry.ExtractToFile(destPath, true));
                             }
                             // Progress maps entries onto the 30–90 range. For example, after 5 of
                             // 10 entries the bar shows 30 + 5*60/10 = 60, and the last entry
@@ -161,6 +163,11 @@ namespace IRShieldSetup
                             _progressBar.Value = 30 + (int)((count * 60.0) / total);
                         }
                     }
+                }
+                else
+                {
+                    // Without the payload there is nothing to install, so this goes to the error box.
+                    throw new FileNotFoundException("IRShield_Windows.zip was not found in the setup.");
                 }
 
                 _progressBar.Value = 100;
